@@ -12,7 +12,7 @@ using System.Windows.Media.Imaging;
 using System.Windows.Threading;
 using D_Product.Properties;
 using Lorrenia.BizComponents.Dialogs;
-using Lorrenia.BizComponents.HSystemTrayIcon;
+using static Lorrenia.BizComponents.HSystemTrayIcon;
 using Lorrenia.Helpers;
 using Lorrenia.Windows.Base;
 using HotspotTuple = System.Tuple<string, string, bool>;

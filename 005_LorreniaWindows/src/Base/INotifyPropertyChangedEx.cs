@@ -1,7 +1,6 @@
 using System.ComponentModel;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.CompilerServices;
-using static Lorrenia.Windows.Common.Enums;
 
 namespace Lorrenia.Windows.Base
 {
