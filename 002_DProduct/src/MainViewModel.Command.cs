@@ -31,6 +31,7 @@ namespace D_Product
         /// </summary>
         private bool _hasLogoutedInitially;
 
+        private LoginInfo _LoginInfo = new();
         private string _EmailAddress;
         private byte _CheckingHours;
         private byte _CheckingMinutes;
@@ -69,7 +70,21 @@ namespace D_Product
 
         #region Properties
 
-        public LoginInfo LoginInfo { get; set; }
+        /// <summary>
+        /// An empty LoginInfo until App assigns the saved one. Assigning it makes the window reread
+        /// every binding and re-evaluates the Login command. AutoLogin is not raised by name, so the
+        /// run-at-logon entry stays as it was until Window_Loaded reconciles it.
+        /// </summary>
+        public LoginInfo LoginInfo
+        {
+            get { return _LoginInfo; }
+            set
+            {
+                _LoginInfo = value;
+                OnPropertyChanged(string.Empty);
+                LoginCommand.InvalidateCanExecute();
+            }
+        }
 
         public string EmailAddress
         {
@@ -130,7 +145,7 @@ namespace D_Product
 
         public string AccountNo
         {
-            // LoginInfo must be assigned before any of these wrapper properties are read or set.
+            // These wrapper properties read and write the current LoginInfo, which is never null.
             get { return LoginInfo.AccountNo; }
             set
             {
