@@ -523,9 +523,9 @@ namespace D_Product
 
             Greet(EmailAddress);
 
-            // The tray text is composed from the title and email. The existing note gives the
-            // length limit.
-            SystemTrayIcon.NotifyIcon.Text = $"{HAssembly.Title} - {EmailAddress}"; // NotifyIcon.Text 的最大长度不超过 63 个字符。
+            // The tray text is composed from the title and email, cut to the length limit.
+            string trayText = $"{HAssembly.Title} - {EmailAddress}";
+            SystemTrayIcon.NotifyIcon.Text = trayText.Length > 63 ? trayText.Substring(0, 63) : trayText; // NotifyIcon.Text 的最大长度不超过 63 个字符。
         }
 
         private void Greet(string userName)

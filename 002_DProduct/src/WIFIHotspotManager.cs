@@ -14,21 +14,19 @@ namespace D_Product
     static class WIFIHotspotManager
     {
         /// <summary>
-        /// Holds the callback of the pending start or stop and is cleared once the result has been
-        /// delivered.
+        /// Reports false at once when there is no internet connection profile to share.
         /// </summary>
-        private static Action<bool> _setResult = null;
-
         public static void Open(Action<bool> setResult)
         {
             var connectionProfile = NetworkInformation.GetInternetConnectionProfile();
+            if (connectionProfile == null) { setResult(false); return; }
             var networkOperatorTetheringManager = NetworkOperatorTetheringManager
                 .CreateFromConnectionProfile(connectionProfile);
 
-            // Stored before the operation starts so the completion handler can reach it.
-            _setResult = setResult;
+            // Each operation's handler carries its own callback, so a start and a stop that
+            // overlap each report to their own caller.
             var operation = networkOperatorTetheringManager.StartTetheringAsync();
-            operation.Completed += new AsyncOperationCompletedHandler<NetworkOperatorTetheringOperationResult>(hotstrap);
+            operation.Completed += (asyncInfo, asyncStatus) => hotstrap(asyncInfo, asyncStatus, setResult);
         }
 
 
@@ -36,7 +34,7 @@ namespace D_Product
         /// Runs when the start operation completes; a non-success status or a thrown exception
         /// reports false, the exception being shown first.
         /// </summary>
-        private static void hotstrap(IAsyncOperation<NetworkOperatorTetheringOperationResult> asyncInfo, AsyncStatus asyncStatus)
+        private static void hotstrap(IAsyncOperation<NetworkOperatorTetheringOperationResult> asyncInfo, AsyncStatus asyncStatus, Action<bool> setResult)
         {
             bool result;
             try
@@ -50,22 +48,24 @@ namespace D_Product
             }
 
             // The callback may run on a thread other than the UI thread.
-            _setResult(result);
-            _setResult = null;
+            setResult(result);
         }
 
+        /// <summary>
+        /// Reports false at once when there is no internet connection profile to share.
+        /// </summary>
         public static void Close(Action<bool> setResult)
         {
             var connectionProfile = NetworkInformation.GetInternetConnectionProfile();
+            if (connectionProfile == null) { setResult(false); return; }
             var networkOperatorTetheringManager = NetworkOperatorTetheringManager
                 .CreateFromConnectionProfile(connectionProfile);
 
-            _setResult = setResult;
             var operation = networkOperatorTetheringManager.StopTetheringAsync();
-            operation.Completed += new AsyncOperationCompletedHandler<NetworkOperatorTetheringOperationResult>(hotStrapClose);
+            operation.Completed += (asyncInfo, asyncStatus) => hotStrapClose(asyncInfo, asyncStatus, setResult);
         }
 
-        private static void hotStrapClose(IAsyncOperation<NetworkOperatorTetheringOperationResult> asyncInfo, AsyncStatus asyncStatus)
+        private static void hotStrapClose(IAsyncOperation<NetworkOperatorTetheringOperationResult> asyncInfo, AsyncStatus asyncStatus, Action<bool> setResult)
         {
             bool result;
             try
@@ -78,8 +78,7 @@ namespace D_Product
                 result = false;
             }
 
-            _setResult(result);
-            _setResult = null;
+            setResult(result);
         }
 
         /// <summary>
