@@ -34,11 +34,20 @@ namespace C_Service_WCF
                 return false;
             }
 
-            // A certificate is accepted only on an exact match of subject, serial number and
-            // thumbprint; the reported SslPolicyErrors are not consulted.
-            return certificate.Subject == _subject &&
-                   certificate.GetSerialNumberString() == _serialNumber &&
-                   certificate.Thumbprint == _thumbprint;
+            // Every handler answers for all enacted policies, since the process-wide callback
+            // returns only the last handler's answer. A certificate that exactly matches the
+            // subject, serial number and thumbprint of one of them is accepted whatever the
+            // SslPolicyErrors; any other certificate is left to the standard validation.
+            foreach (PermissiveCertificatePolicy policy in gCurrentPolicies.Values)
+            {
+                if (certificate.Subject == policy._subject &&
+                    certificate.GetSerialNumberString() == policy._serialNumber &&
+                    certificate.Thumbprint == policy._thumbprint)
+                {
+                    return true;
+                }
+            }
+            return error == SslPolicyErrors.None;
         }
 
         void Dispose()

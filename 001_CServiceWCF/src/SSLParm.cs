@@ -11,7 +11,7 @@ namespace C_Service_WCF
         /// <summary>
         /// 秘钥索引号,从0开始
         /// </summary>
-        [DataMember(IsRequired = true, EmitDefaultValue = false, Name = "A", Order = 1)]
+        [DataMember(IsRequired = true, Name = "A", Order = 1)]
         public byte CryptKeyIndex;
         /// <summary>
         /// 初始向量

@@ -16,7 +16,7 @@ namespace C_Service_WCF
         /// <summary>
         /// 是否新建文件，=true为新建并写入，=false为追加写入
         /// </summary>
-        [DataMember(IsRequired = true, EmitDefaultValue = false, Order = 2)]
+        [DataMember(IsRequired = true, Order = 2)]
         public bool Create_Append;
     }
 }
