@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Reflection;
 using System.Runtime.CompilerServices;
@@ -34,14 +35,19 @@ namespace Lorrenia.CipherLibrary.CryptoApiWrapper
             bool isMatch;
             Nullable<EBase64Format> callingBase64Format;
             Nullable<EBase64Format> entryBase64Format;
+            Assembly callingAssembly;
+            bool checkResult;
             entryTokenText = null;
             callingTokenText = null;
-            // The first completed comparison is cached for the life of the process, so every later
-            // caller gets that answer whichever assembly it comes from. Early false returns below
+            // GetCallingAssembly reports the assembly that called this method, so wrapping the
+            // call in another method of this library would change which assembly is checked.
+            callingAssembly = Assembly.GetCallingAssembly();
+            // Each calling assembly's completed comparison is cached for the life of the process,
+            // so a later call from that assembly gets its own answer. Early false returns below
             // do not set the cache, so those checks repeat on each call.
-            if (gCheckResult != null)
+            if (gCheckResults.TryGetValue(callingAssembly, out checkResult))
             {
-                return (bool)(gCheckResult);
+                return checkResult;
             }
             entryAssembly = Assembly.GetEntryAssembly();
             if (null == entryAssembly)
@@ -70,9 +76,7 @@ namespace Lorrenia.CipherLibrary.CryptoApiWrapper
             // Both tokens are turned into hex text and compared as strings; a usual token of 8
             // bytes becomes 16 hex characters.
             HashCrypto.BytesToString(entryTokenCopy, ECryptStringFormat.E_HEX, entryBase64Format, out entryTokenText);
-            // GetCallingAssembly reports the assembly that called this method, so wrapping the
-            // call in another method of this library would change which assembly is checked.
-            callingToken = new AssemblyName(Assembly.GetCallingAssembly().FullName).GetPublicKeyToken();
+            callingToken = new AssemblyName(callingAssembly.FullName).GetPublicKeyToken();
             if (null == callingToken)
             {
                 return false;
@@ -90,12 +94,12 @@ namespace Lorrenia.CipherLibrary.CryptoApiWrapper
             // string.Compare returns 0 only for equal text, so two tokens match only when every
             // hex digit agrees.
             isMatch = string.Compare(entryTokenText, callingTokenText) == 0;
-            gCheckResult = isMatch;
-            return (bool)(gCheckResult);
+            gCheckResults[callingAssembly] = isMatch;
+            return isMatch;
         }
 
         // Fields
-        private static Nullable<bool> gCheckResult = default(Nullable<bool>);
+        private static readonly ConcurrentDictionary<Assembly, bool> gCheckResults = new ConcurrentDictionary<Assembly, bool>();
     }
 }
 namespace Lorrenia.CipherLibrary.CryptoApiWrapper
