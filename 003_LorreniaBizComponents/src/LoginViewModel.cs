@@ -287,7 +287,10 @@ namespace Lorrenia.BizComponents
                     try
                     {
                         client.DownloadProgressChanged += WebClient_DownloadProgressChanged;
-                        await client.DownloadFileTaskAsync(new Uri(dto.DownloadUrl), filePath);
+                        // The downloaded file is run, so it is fetched only from an authenticated (HTTPS) address.
+                        var downloadUri = new Uri(dto.DownloadUrl);
+                        if (downloadUri.Scheme != Uri.UriSchemeHttps) throw new WebException("更新文件的下载地址不是 HTTPS 地址，无法确认其来源，已取消下载。");
+                        await client.DownloadFileTaskAsync(downloadUri, filePath);
                         System.Diagnostics.Process.Start(filePath);
                     }
                     catch (Exception ex)
@@ -308,7 +311,8 @@ namespace Lorrenia.BizComponents
             return true;
         }
 
-        public const string cCheckUpdateBaseAddress = "http://203.0.113.1:10000";
+        // The answer names a file that is then run, so it is asked over the same authenticated (HTTPS) server as every other call.
+        public const string cCheckUpdateBaseAddress = "https://203.0.113.1:10100";
 
         private readonly object _lock = new object();
 
