@@ -51,14 +51,11 @@ namespace D_Product
             // DataContext is only non-null after this call.
             InitializeComponent();
 
-            // The command casts assume LoginCommand and LogoutCommand are
-            // DelegateAsyncCommand<object> and StartCheckingCommand is DelegateCommand<object>;
-            // any other command type throws InvalidCastException here.
             ViewModel = (MainViewModel)DataContext;            
             ViewModel.PropertyChanged += ViewModel_PropertyChanged;            
-            ((DelegateAsyncCommand<object>)ViewModel.LoginCommand).Executing += LoginCommand_Executing;
-            ((DelegateAsyncCommand<object>)ViewModel.LogoutCommand).Executing += LogoutCommand_Executing;
-            ((DelegateCommand<object>)ViewModel.StartCheckingCommand).Executing += StartCheckingCommand_Executing;
+            ViewModel.LoginCommand.Executing += LoginCommand_Executing;
+            ViewModel.LogoutCommand.Executing += LogoutCommand_Executing;
+            ViewModel.StartCheckingCommand.Executing += StartCheckingCommand_Executing;
         }
 
         /// <summary>窗体Loaded事件处理</summary>
@@ -170,8 +167,6 @@ namespace D_Product
         /// <param name="e">事件数据</param>
         private void hlkBuy_Click(object sender, RoutedEventArgs e)
         {
-            var runText = (((System.Windows.Documents.Hyperlink)sender).Inlines.FirstInline as System.Windows.Documents.Run).Text;
-
             ValidateRegistrationDlg dlg = new();
             dlg.Owner = this;
             dlg.ProductRelativeURL = "/pd.jsp?id=13";

@@ -40,7 +40,7 @@ namespace D_Product
                     MessageBoxImage.Warning, MessageBoxResult.OK, MessageBoxOptions.DefaultDesktopOnly);
             }
             // 如果窗口主界面完成了加载（主界面的Loaded已经发生），但未显示，就退出进程。
-            else if (((gWPFApp.MainWindow) as MainWindow).IsLoaded && !this.gWPFApp.MainWindow.IsVisible && this.gWPFApp.HasUnhandledException)
+            else if (gWPFApp.MainWindow.IsLoaded && !this.gWPFApp.MainWindow.IsVisible && this.gWPFApp.HasUnhandledException)
             {
                 // Only a window that was hidden after an unhandled exception ends the process,
                 // with code 3; a window hidden normally is shown again.

@@ -7,7 +7,7 @@ using Xunit;
 
 namespace D_Product.Tests
 {
-    /// <summary>The rules the portal commands rest on, through the casts MainWindow makes.</summary>
+    /// <summary>The rules the portal commands rest on.</summary>
     public class CommandTests
     {
         [Fact]
@@ -16,8 +16,8 @@ namespace D_Product.Tests
             var order = new List<string>();
             var login = new RelayAsyncCommand(p => { order.Add("login"); return Task.CompletedTask; });
             var startChecking = new RelayCommand(p => order.Add("start"));
-            ((DelegateAsyncCommand<object>)login).Executing += (s, e) => order.Add("login executing");
-            ((DelegateCommand<object>)startChecking).Executing += (s, e) => order.Add("start executing");
+            login.Executing += (s, e) => order.Add("login executing");
+            startChecking.Executing += (s, e) => order.Add("start executing");
 
             login.Execute(null);
             startChecking.Execute(null);
