@@ -12,7 +12,7 @@ namespace D_Product
         /// <summary>
         /// Shortest allowed checking period, in seconds.
         /// </summary>
-        public const int cMinCheckingDuaration = 10;
+        public const int cMinCheckingDuration = 10;
 
         /// <summary>
         /// Validates the whole binding group, because the period spans three fields; each must be
@@ -20,13 +20,13 @@ namespace D_Product
         /// </summary>
         public override ValidationResult Validate(object value, CultureInfo cultureInfo)
         {
-            var rule = value as BindingGroup;
+            var bindingGroup = value as BindingGroup;
 
             object h, m, s;
 
-            if(!rule.TryGetValue(rule.Items[0], "CheckingHours", out h) ||
-                !rule.TryGetValue(rule.Items[0], "CheckingMinutes", out m) ||
-                !rule.TryGetValue(rule.Items[0], "CheckingSeconds", out s))
+            if(!bindingGroup.TryGetValue(bindingGroup.Items[0], "CheckingHours", out h) ||
+                !bindingGroup.TryGetValue(bindingGroup.Items[0], "CheckingMinutes", out m) ||
+                !bindingGroup.TryGetValue(bindingGroup.Items[0], "CheckingSeconds", out s))
 
                 return new ValidationResult(false, "检查周期不能为空");
 
@@ -38,9 +38,9 @@ namespace D_Product
             byte hours = (byte)h, minutes = (byte)m, seconds = (byte)s;
             // Example: 0 h, 0 min, 9 s gives 9 seconds and fails; 0 h, 0 min, 10 s passes.
             var duration = new System.TimeSpan(hours, minutes, seconds);
-            if (duration.TotalSeconds < cMinCheckingDuaration)
+            if (duration.TotalSeconds < cMinCheckingDuration)
             {
-                return new ValidationResult(false, $"检查周期不能短于{cMinCheckingDuaration}秒");
+                return new ValidationResult(false, $"检查周期不能短于{cMinCheckingDuration}秒");
             }
 
 

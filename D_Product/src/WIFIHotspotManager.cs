@@ -26,7 +26,7 @@ namespace D_Product
             // Each operation's handler carries its own callback, so a start and a stop that
             // overlap each report to their own caller.
             var operation = networkOperatorTetheringManager.StartTetheringAsync();
-            operation.Completed += (asyncInfo, asyncStatus) => hotstrap(asyncInfo, asyncStatus, setResult);
+            operation.Completed += (asyncInfo, asyncStatus) => StartTethering_Completed(asyncInfo, asyncStatus, setResult);
         }
 
 
@@ -34,7 +34,7 @@ namespace D_Product
         /// Runs when the start operation completes; a non-success status or a thrown exception
         /// reports false, the exception being shown first.
         /// </summary>
-        private static void hotstrap(IAsyncOperation<NetworkOperatorTetheringOperationResult> asyncInfo, AsyncStatus asyncStatus, Action<bool> setResult)
+        private static void StartTethering_Completed(IAsyncOperation<NetworkOperatorTetheringOperationResult> asyncInfo, AsyncStatus asyncStatus, Action<bool> setResult)
         {
             bool result;
             try
@@ -62,10 +62,10 @@ namespace D_Product
                 .CreateFromConnectionProfile(connectionProfile);
 
             var operation = networkOperatorTetheringManager.StopTetheringAsync();
-            operation.Completed += (asyncInfo, asyncStatus) => hotStrapClose(asyncInfo, asyncStatus, setResult);
+            operation.Completed += (asyncInfo, asyncStatus) => StopTethering_Completed(asyncInfo, asyncStatus, setResult);
         }
 
-        private static void hotStrapClose(IAsyncOperation<NetworkOperatorTetheringOperationResult> asyncInfo, AsyncStatus asyncStatus, Action<bool> setResult)
+        private static void StopTethering_Completed(IAsyncOperation<NetworkOperatorTetheringOperationResult> asyncInfo, AsyncStatus asyncStatus, Action<bool> setResult)
         {
             bool result;
             try

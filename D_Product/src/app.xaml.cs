@@ -42,9 +42,9 @@ namespace D_Product
             if (lArgs.Length >= 3 && lArgs[1] == "/wait")
             {
                 // A non-numeric delay skips the pause, but the target is still launched.
-                if (int.TryParse(lArgs[2], out int seconds))
+                if (int.TryParse(lArgs[2], out int milliseconds))
                 {
-                    System.Threading.Thread.Sleep(seconds);
+                    System.Threading.Thread.Sleep(milliseconds);
                 }
                 // With only "/wait" and a delay, startup falls through to normal mode after the
                 // pause.

@@ -41,16 +41,16 @@ namespace Lorrenia.BizComponents
         }
 
         /// <summary>
-        /// With isOrgNew true only the character rule applies. With false the entry must also match
+        /// With isOrgPwd true only the character rule applies. With false the entry must also match
         /// the confirmation, pass the length rule and be confirmed.
         /// </summary>
-        private bool CheckPassword ( string pwd, bool isOrgNew )
+        private bool CheckPassword ( string pwd, bool isOrgPwd )
         {
             if ( pwd.Contains( '\'' ) || pwd.Contains( ';' ) )
             {
                 // When both characters are present, the message names the apostrophe.
                 var err = pwd.Contains( '\'' ) ? "'" : ";";
-                if ( isOrgNew )
+                if ( isOrgPwd )
                 {
                     MessageBox.Show( "原密码错误！", "更改密码", MessageBoxButton.OK, MessageBoxImage.Warning );
                     this.pwbOrgPwd.Focus();
@@ -63,14 +63,14 @@ namespace Lorrenia.BizComponents
                 return false;
             }
 
-            if ( !isOrgNew && this.pwbNewPwd1.Password != this.pwbNewPwd2.Password )
+            if ( !isOrgPwd && this.pwbNewPwd1.Password != this.pwbNewPwd2.Password )
             {
                 MessageBox.Show( "两次输入的新密码不一致！", "更改密码", MessageBoxButton.OK, MessageBoxImage.Warning );
                 this.pwbNewPwd1.Focus();
                 return false;
             }
 
-            if ( isOrgNew )
+            if ( isOrgPwd )
             {
                 return true;
             }
