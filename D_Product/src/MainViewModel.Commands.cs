@@ -238,7 +238,7 @@ namespace D_Product
             // Intervals under 10 seconds are refused, e.g. 0:0:9.
             var timeSpan = new TimeSpan(CheckingHours, CheckingMinutes, CheckingSeconds);
 
-            return HasUserRegistered && timeSpan.TotalSeconds >= 10
+            return HasUserRegistered && timeSpan.TotalSeconds >= CheckingPeriodRule.cMinCheckingDuration
                 && !string.IsNullOrEmpty(AccountNo) && !string.IsNullOrEmpty(Password)
                 && !_checkLoginTimer.IsEnabled;
         }

@@ -63,9 +63,7 @@ namespace D_Product
         /// <param name="e">事件数据</param>
         private async void Window_Loaded(object sender, RoutedEventArgs e)
         {
-            // The same product URL is reused by the registration dialog below, so the two must
-            // stay in step.
-            var systemMenu = HSystemMenu.AppendCommonSystemMenuItems(this, "/pd.jsp?id=13");
+            var systemMenu = HSystemMenu.AppendCommonSystemMenuItems(this, MainViewModel.cProductPageURL);
             systemMenu.AppendMenuItem("取消注册");
             systemMenu.OnFireMenuItem += SystemMenu_OnFireMenuItem;
 
@@ -169,8 +167,8 @@ namespace D_Product
         {
             ValidateRegistrationDlg dlg = new();
             dlg.Owner = this;
-            dlg.ProductRelativeURL = "/pd.jsp?id=13";
-            dlg.RegistrationIllustrationURL = "/nd.jsp?id=24";            
+            dlg.ProductRelativeURL = MainViewModel.cProductPageURL;
+            dlg.RegistrationIllustrationURL = MainViewModel.cRegistrationIllustrationURL;            
 
             // Only the email address is pre-filled; the dialog fills in the remaining profile
             // fields.
@@ -205,7 +203,7 @@ namespace D_Product
 
             // A period under 10 seconds is shown struck through, marking that checking interval as
             // unusable.
-            if (checkingPeriodSeconds < 10)
+            if (checkingPeriodSeconds < CheckingPeriodRule.cMinCheckingDuration)
             {
                 // The strikethrough takes its pen from the text's own foreground so the line is
                 // the same colour as the text.
