@@ -288,10 +288,8 @@ namespace msclr.interop
         // Methods
         public unsafe UnicodeStringMarshaler(char** _to_object, string _from_object)
         {
-            IntPtr intPtr;
             // A null string gives IntPtr.Zero, so the caller receives a null char pointer.
-            intPtr = Marshal.StringToHGlobalUni(_from_object);
-            _ip = intPtr;
+            _ip = Marshal.StringToHGlobalUni(_from_object);
             *_to_object = (char*)_ip.ToPointer();
             GC.KeepAlive(this);
         }
@@ -448,15 +446,13 @@ namespace Lorrenia.CipherLibrary.CryptoApiWrapper
         private unsafe void DestroyNative()
         {
             CryptoApi.CHashCrypto* current;
-            CryptoApi.CHashCrypto* instance;
             current = mHashCrypto;
             if (current != null)
             {
-                instance = current;
                 // The destructor must run before Delete releases the 16 bytes; reversing the two
                 // would destruct freed memory.
-                NativeMethods.HashCryptoDestruct(instance);
-                NativeMethods.Delete((void*)instance, 16uL);
+                NativeMethods.HashCryptoDestruct(current);
+                NativeMethods.Delete((void*)current, 16uL);
                 mHashCrypto = null;
             }
         }
@@ -670,13 +666,11 @@ namespace Lorrenia.CipherLibrary.CryptoApiWrapper
         private unsafe void DestroyNative()
         {
             CryptoApi.CMixedCrypto* current;
-            CryptoApi.CMixedCrypto* instance;
             current = mMixedCrypto;
             if (current != null)
             {
-                instance = current;
-                NativeMethods.MixedCryptoDestruct(instance);
-                NativeMethods.Delete((void*)instance, 96uL);
+                NativeMethods.MixedCryptoDestruct(current);
+                NativeMethods.Delete((void*)current, 96uL);
                 mMixedCrypto = null;
             }
         }
@@ -816,13 +810,11 @@ namespace Lorrenia.CipherLibrary.CryptoApiWrapper
         private unsafe void DestroyNative()
         {
             CryptoApi.CStringSymCrypto* current;
-            CryptoApi.CStringSymCrypto* instance;
             current = mStringSymCrypto;
             if (current != null)
             {
-                instance = current;
-                NativeMethods.StringSymCryptoDestruct(instance);
-                NativeMethods.Delete((void*)instance, 48uL);
+                NativeMethods.StringSymCryptoDestruct(current);
+                NativeMethods.Delete((void*)current, 48uL);
                 mStringSymCrypto = null;
             }
         }
@@ -1074,7 +1066,7 @@ namespace Lorrenia.CipherLibrary.CryptoApiWrapper
         }
     }
 }
-namespace b
+namespace CrtImplementationDetails
 {
     [Serializable]
     internal class Exception : System.Exception
@@ -1093,7 +1085,7 @@ namespace b
         }
     }
 }
-namespace b
+namespace CrtImplementationDetails
 {
     [Serializable]
     internal class ModuleLoadException : System.Exception
@@ -1115,7 +1107,7 @@ namespace b
         }
     }
 }
-namespace b
+namespace CrtImplementationDetails
 {
     [Serializable]
     internal class ModuleLoadExceptionHandlerException : ModuleLoadException
@@ -1131,15 +1123,9 @@ namespace b
         // Methods
         protected ModuleLoadExceptionHandlerException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
-            string text;
-            Type type;
-            Type type1;
-            type = typeof(System.Exception);
-            text = "NestedException";
-            type1 = type;
             // Reads back the value stored under "NestedException" by GetObjectData; the key and
             // type must stay the same on both sides.
-            NestedException = (System.Exception)(info.GetValue(text, type1));
+            NestedException = (System.Exception)info.GetValue("NestedException", typeof(System.Exception));
             GC.KeepAlive(this);
         }
 
@@ -1167,16 +1153,9 @@ namespace b
         /// </summary>
         public override string ToString()
         {
-            object?[] numArray;
-            object obj;
-            string? nestedText;
-            string? primaryText;
-            string text1;
-            string? text2;
-            string text;
-            text2 = null;
-            text = null;
-            text1 = null;
+            string nestedText;
+            string primaryText;
+            string message;
             if (InnerException != null)
             {
                 primaryText = InnerException.ToString();
@@ -1193,65 +1172,31 @@ namespace b
             {
                 nestedText = string.Empty;
             }
-            numArray = new object?[4]
-            {
-                GetType(),
-                default,
-                default,
-                default
-            };
             if (Message != null)
             {
-                text1 = Message;
+                message = Message;
             }
             else
             {
-                text1 = string.Empty;
+                message = string.Empty;
             }
-            numArray[1] = text1;
-            if (primaryText != null)
-            {
-                text = primaryText;
-            }
-            else
-            {
-                text = string.Empty;
-            }
-            numArray[2] = text;
-            if (nestedText != null)
-            {
-                text2 = nestedText;
-            }
-            else
-            {
-                text2 = string.Empty;
-            }
-            numArray[3] = text2;
-            obj = String.Format("\n{0}: {1}\n--- Start of primary exception ---\n{2}\n--- End of primary exception ---\n\n--- Start of nested exception ---\n{3}\n--- End of nested exception ---\n", numArray);
+            string text = String.Format(formatString, GetType(), message, primaryText, nestedText);
             GC.KeepAlive(this);
-            return (string)(obj);
+            return text;
         }
 
         [SecurityCritical]
         public override void GetObjectData(SerializationInfo info, StreamingContext context)
         {
-            System.Exception exception;
-            string text;
-            Type type;
-            Type type1;
             // The base data is written first so that the nested exception is added to the same
             // SerializationInfo as the standard fields.
             base.GetObjectData(info, context);
-            type = typeof(System.Exception);
-            exception = NestedException;
-            text = "NestedException";
-            type1 = type;
-            info.AddValue(text, exception, type1);
+            info.AddValue("NestedException", NestedException, typeof(System.Exception));
             GC.KeepAlive(this);
         }
     }
 }
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Process-wide stack of cleanup handlers, run when the application domain unloads or the
@@ -1352,7 +1297,7 @@ namespace b
         }
     }
 }
-namespace b
+namespace CrtImplementationDetails
 {
     [Serializable]
     internal class OpenMPWithMultipleAppdomainsException : System.Exception
